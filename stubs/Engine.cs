@@ -79,10 +79,10 @@ namespace UnityEngine
             }
         }
 
-        static void Send(List<MonoBehaviour> behaviours, string message)
+        static void Send(IEnumerable<MonoBehaviour> behaviours, string message, params object[] args)
         {
             foreach (MonoBehaviour behaviour in behaviours)
-                if (behaviour.enabled) Send(behaviour, message);
+                if (behaviour.enabled) Send(behaviour, message, args);
         }
 
         static void Send(MonoBehaviour behaviour, string message, params object[] args) =>
@@ -115,8 +115,7 @@ namespace UnityEngine
                     bool overlaps = Vector2.Distance(trigger.transform.position, other.transform.position) < trigger.radius + other.radius;
                     if (!overlaps) overlapping.Remove((trigger, other));
                     else if (overlapping.Add((trigger, other)))
-                        foreach (MonoBehaviour behaviour in trigger.gameObject.GetComponents<MonoBehaviour>())
-                            if (behaviour.enabled) Send(behaviour, "OnTriggerEnter2D", other);
+                        Send(trigger.gameObject.GetComponents<MonoBehaviour>(), "OnTriggerEnter2D", other);
                 }
         }
     }

@@ -64,6 +64,12 @@ public class GameTests
         Vector3 released = PlugPosition;
         Engine.Run(1);
         Assert.Equal(released, PlugPosition);
+
+        // Just beyond the dead zone the plug keeps the level's floor speed on both axes.
+        Find("Level").GetComponent<Orquestator>()._minSpeed = 2;
+        Drag(60, -60);
+        Engine.Run(0.02f);
+        Assert.Equal(new Vector2(2, -2), Find("Plug").GetComponent<Rigidbody2D>().velocity);
     }
 
     [Fact]
@@ -191,5 +197,14 @@ public class GameTests
         Assert.Equal(20, light.intensity, 3);
         Assert.Equal(80, light.spotAngle);
         Assert.Equal(released, PlugPosition);
+
+        // The camera stays put here, so the press lands on the plug where it stopped.
+        Find("Plug").GetComponent<PlugController>()._minSpeed = 2;
+        Input.MoveMouse(CentreX + released.x * 60, CentreY);
+        Input.PressMouse();
+        Engine.Run(0.02f);
+        Input.MoveMouse(CentreX + released.x * 60 - 60, CentreY + 60);
+        Engine.Run(0.02f);
+        Assert.Equal(new Vector2(-2, 2), Find("Plug").GetComponent<Rigidbody2D>().velocity);
     }
 }

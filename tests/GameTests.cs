@@ -24,13 +24,14 @@ public class GameTests
 
     static Vector3 PlugPosition => Find("Plug").transform.position;
 
-    // A press where the plug stands, then the cursor held the given pixels away from the screen's centre.
+    // A press where the plug stands on screen, then the cursor held the given pixels away from it.
     static void Drag(float x, float y)
     {
-        Input.MoveMouse(CentreX, CentreY);
+        Vector3 seen = (PlugPosition - Find("Main Camera").transform.position) * 60;
+        Input.MoveMouse(CentreX + seen.x, CentreY + seen.y);
         Input.PressMouse();
         Engine.Run(0.02f);
-        Input.MoveMouse(CentreX + x, CentreY + y);
+        Input.MoveMouse(CentreX + seen.x + x, CentreY + seen.y + y);
     }
 
     [Fact]
@@ -198,12 +199,9 @@ public class GameTests
         Assert.Equal(80, light.spotAngle);
         Assert.Equal(released, PlugPosition);
 
-        // The camera stays put here, so the press lands on the plug where it stopped.
+        // Just beyond the dead zone the plug keeps its floor speed on both axes.
         Find("Plug").GetComponent<PlugController>()._minSpeed = 2;
-        Input.MoveMouse(CentreX + released.x * 60, CentreY);
-        Input.PressMouse();
-        Engine.Run(0.02f);
-        Input.MoveMouse(CentreX + released.x * 60 - 60, CentreY + 60);
+        Drag(-60, 60);
         Engine.Run(0.02f);
         Assert.Equal(new Vector2(-2, 2), Find("Plug").GetComponent<Rigidbody2D>().velocity);
     }

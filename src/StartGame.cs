@@ -17,12 +17,12 @@ public class StartGame : MonoBehaviour
     {
         // The flag starts the coroutine once rather than on every frame.
         if (!startLaunched) {
-            StartCoroutine(StartGameosto());
+            StartCoroutine(StartGameAfterVideo());
             startLaunched = true;
         }
     }
 
-    IEnumerator StartGameosto(){
+    IEnumerator StartGameAfterVideo(){
         // Waits the video length rounded down plus one second, so the intro finishes before the
         // first room loads.
         yield return new WaitForSeconds((int)GetComponent<UnityEngine.Video.VideoPlayer>().length + 1);

@@ -39,7 +39,7 @@ public class LightHeartbeat : MonoBehaviour
         float intensity = (_maxIntensity - _minIntensity) / _maxSteps * _step;
         // Casts to float so the division keeps its fraction; 80 / 100 * 50 = 40 degrees at step
         // 50.
-        float spotAngle = (float)(_maxSpotAngle - _minSpotAngle) / (float)(_maxSteps) * _step;
+        float spotAngle = (float)(_maxSpotAngle - _minSpotAngle) / _maxSteps * _step;
 
         float lightIntensity = 0f;
         int lightSpotAngle = 0;

@@ -277,7 +277,7 @@ public class Orquestator : MonoBehaviour
             _minSpotAngle = (int)(_minSpotAngleLimit * (_maxIntensityPS - (_maxIntensityPS - _minIntensityPS) * (distance / _distanceLengthRatio / _maxLength)));
             
             float intensity = (_maxIntensity - _minIntensity) / _maxSteps * _step;
-            float spotAngle = (float)(_maxSpotAngle - _minSpotAngle) / (float)(_maxSteps) * _step;
+            float spotAngle = (float)(_maxSpotAngle - _minSpotAngle) / _maxSteps * _step;
 
             float lightIntensity = 0f;
             int lightSpotAngle = 0;

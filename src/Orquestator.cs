@@ -185,9 +185,9 @@ public class Orquestator : MonoBehaviour
 
                 if(!zoomed){
                     targetOrtho = Camera.main.orthographicSize;
-                    // Subtracting -1 grows the target by one each tick, so the camera keeps
-                    // zooming out until the clamp at 17.
-                    targetOrtho -= -1;
+                    // The target grows by one each tick, so the camera keeps zooming out until
+                    // the clamp at 17.
+                    targetOrtho += 1;
                     targetOrtho = Mathf.Clamp(targetOrtho, 1, 17);
                     Camera.main.orthographicSize = Mathf.MoveTowards(Camera.main.orthographicSize, targetOrtho, 3 * Time.deltaTime);
                     _camera.transform.position = Vector3.MoveTowards(_camera.transform.position, new Vector3(23,14,-10), 6 * Time.deltaTime);

@@ -247,8 +247,8 @@ public class Orquestator : MonoBehaviour
 
             // Angle runs from 180 degrees with a full cord to 90 with an empty one, so sin^3
             // raises pitch from _initialPitch to _maxPitch as cord runs out.
-            float sineWave = 90 + (length / _maxLength ) * 90;
-            float targetPitch = _initialPitch + (float)System.Math.Pow(System.Math.Sin(sineWave * (System.Math.PI / 180)),3) * (_maxPitch - _initialPitch);
+            float angle = 90 + (length / _maxLength ) * 90;
+            float targetPitch = _initialPitch + (float)System.Math.Pow(System.Math.Sin(angle * (System.Math.PI / 180)),3) * (_maxPitch - _initialPitch);
             _cordSound.pitch = targetPitch;
 
             // Shows the unclamped value, so the last reading can be negative.

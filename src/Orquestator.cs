@@ -222,14 +222,14 @@ public class Orquestator : MonoBehaviour
                 // Speed scales with distance: 10 units away gives 10 * 5 / 10 = 5.
                 xSpeed = xDistance * _maxSpeed / _maxDistanceSpeed;
                 if(Mathf.Abs(xSpeed) < _minSpeed)
-                    xSpeed = xSpeed * _minSpeed < 0 ? -_minSpeed : _minSpeed;
+                    xSpeed = xSpeed < 0 ? -_minSpeed : _minSpeed;
             }
             
             float ySpeed = 0;
             if(Mathf.Abs(yDistance) > _minDistanceSpeed){
                 ySpeed = yDistance * _maxSpeed / _maxDistanceSpeed;
                 if(Mathf.Abs(ySpeed) < _minSpeed)
-                    ySpeed = _minSpeed * ySpeed < 0 ? -_minSpeed : _minSpeed;
+                    ySpeed = ySpeed < 0 ? -_minSpeed : _minSpeed;
             }
 
             _plug.GetComponent<Rigidbody2D>().velocity = new Vector2(xSpeed,ySpeed);

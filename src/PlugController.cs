@@ -54,14 +54,14 @@ public class PlugController : MonoBehaviour
             if(Mathf.Abs(xDistance) > _minDistanceSpeed){
                 xSpeed = xDistance * _maxSpeed / _maxDistanceSpeed;
                 if(Mathf.Abs(xSpeed) < _minSpeed)
-                    xSpeed = xSpeed * _minSpeed < 0 ? -_minSpeed : _minSpeed;
+                    xSpeed = xSpeed < 0 ? -_minSpeed : _minSpeed;
             }
             
             float ySpeed = 0;
             if(Mathf.Abs(yDistance) > _minDistanceSpeed){
                 ySpeed = yDistance * _maxSpeed / _maxDistanceSpeed;
                 if(Mathf.Abs(ySpeed) < _minSpeed)
-                    ySpeed = _minSpeed * ySpeed < 0 ? -_minSpeed : _minSpeed;
+                    ySpeed = ySpeed < 0 ? -_minSpeed : _minSpeed;
             }
 
             GetComponent<Rigidbody2D>().velocity = new Vector2(xSpeed,ySpeed);
